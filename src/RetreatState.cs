@@ -1,0 +1,106 @@
+using System.Collections;
+using UnityEngine;
+
+public class RetreatState : StateMachineBehaviour
+{
+    public float forward = 0f;
+
+    public Transform transform;
+    public Animator animator;
+    public Animator Animator;
+    public AIState stateScript;
+    public AIBrain brainScript;
+    public CharacterController controller;
+    protected GameObject go;
+
+    //Variables
+    public float Stamina
+    {
+        get { return brainScript ? brainScript.currentStats.stamina : 0; }
+        set
+        {
+            if (!brainScript) return;
+            brainScript.currentStats.stamina = value;
+        }
+    }
+
+    public float MaxStamina { get { return brainScript ? brainScript.wrestlerData.Stats.stamina : 0; } }
+    public float Speed { get { return brainScript ? brainScript.wrestlerData.Stats.speed : 0; } }
+    public float LewatoSpeed { get { return Speed + 0.2f; } }
+
+    public void Init(CharacterController controller, Transform transform, Animator Animator, AIBrain brainScript, AIState stateScript)
+    {
+        this.controller = controller;
+        this.transform = transform;
+        this.Animator = Animator;
+        this.brainScript = brainScript;
+        this.stateScript = stateScript;
+    }
+
+    override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        this.animator = animator;
+        forward = -0.1f;
+
+        WrestlerState state = brainScript.currentState;
+        if (state == WrestlerState.Lewato)
+        {
+            Animator.SetBool("LewatoIdle", false);
+            Animator.SetBool("LewatoMove", true);
+            Animator.SetFloat("LewatoDir", LewatoSpeed * forward);
+            Animator.SetFloat("Forward", Speed * forward);
+            Animator.SetFloat("Breathe", (Speed * forward) < 0.5f ? 0.5f : (Speed * forward));
+
+            stateScript.StartCoroutine(RetreatWait(3.25f));
+        }
+
+        brainScript.moveDirection = MoveDirection.Backward;
+    }
+
+    override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        brainScript.moveDirection = MoveDirection.None;
+
+        forward = 0;
+
+        Animator.SetFloat("Forward", 0f);
+        Animator.SetFloat("Breathe", 0.3f);
+    }
+
+    override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        Retreat(animator);
+    }
+
+    private void Retreat(Animator animator)
+    {
+        if (brainScript.dead) return;
+
+        if (brainScript.currentAction != WrestlerAction.Neutral)
+        {
+            forward = 0;
+
+            Animator.SetFloat("Forward", 0f);
+            return;
+        }
+
+        if (brainScript.currentState == WrestlerState.Lewato)
+        {
+            forward -= 0.1f;
+            forward = forward < -1 ? -1 : forward;
+
+            Animator.SetFloat("LewatoDir", LewatoSpeed * forward);
+            Animator.SetFloat("Forward", Speed * forward);
+            Animator.SetFloat("Breathe", (Speed * forward) < 0.5f ? 0.5f : (Speed * forward));
+
+            controller.Move(transform.forward * forward * Time.smoothDeltaTime);
+        }
+    }
+
+    IEnumerator RetreatWait(float time)
+    {
+        yield return new WaitForSeconds(time);
+
+        animator.SetTrigger("RetreatEnd");
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+/// <summary>
+/// Stores the id given at Init.
+/// </summary>
+public class SelectionItem : MonoBehaviour
+{
+    public int id;
+    public void Init(int id)
+    {
+        this.id = id;
+    }
+}
