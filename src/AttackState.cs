@@ -79,7 +79,7 @@ public class AttackState : StateMachineBehaviour {
             if (!stateScript.invisibleTarget && HealthPercent <= aiStats.minRoffoTolerance && Stamina >= 5 && animator.GetFloat("TargetDistance") <= SingletonBase<FightManager>.Instance.minRoffoDistance) {
                 int rate;
 
-                if (aiStats.intellectType == WrestlerIntellect.Intelligent) {
+                if (aiStats.intellectType == IntellectType.Smart) {
                     rate = 50;
                 } else {
                     rate = 100;

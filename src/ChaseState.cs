@@ -26,7 +26,7 @@ public class ChaseState : StateMachineBehaviour
 
     public float Speed
     {
-        get { return brainScript? brainScript.wrestlerData.Stats.speed : 0; }
+        get { return brainScript? brainScript.currentStats.speed : 0; }
         set { brainScript.currentStats.speed = value > MaxSpeed ? MaxSpeed : value; }
     }
 

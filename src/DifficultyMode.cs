@@ -1,0 +1,6 @@
+public enum DifficultyMode
+{
+    Easy,
+    Normal,
+    Hard
+}

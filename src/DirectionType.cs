@@ -1,0 +1,5 @@
+public enum DirectionType
+{
+    Left,
+    Right
+}

@@ -1,0 +1,6 @@
+public enum EffectDuration
+{
+    Instant,
+    Gradual,
+    Reset
+}

@@ -1,0 +1,7 @@
+public enum EffectType
+{
+    Restore,
+    Buff,
+    Debuff,
+    Activate
+}

@@ -1,0 +1,5 @@
+public enum HitboxType
+{
+    High,
+    Middle
+}

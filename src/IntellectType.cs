@@ -1,0 +1,6 @@
+public enum IntellectType
+{
+    Dumb,
+    Average,
+    Smart
+}

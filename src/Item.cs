@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Item : ScriptableObject
+{
+    public int ID;
+    public Sprite Icon;
+    public EffectStats EffectStats;
+}

@@ -1,0 +1,6 @@
+public enum PlayerMode
+{
+    Player,
+    Ai,
+    PlayerAndBot
+}

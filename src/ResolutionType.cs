@@ -1,0 +1,7 @@
+public enum ResolutionType
+{
+    Auto,
+    Native,
+    x2Downscale,
+    x3Downscale
+}

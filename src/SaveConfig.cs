@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class SaveConfig
+{
+    public DifficultyMode difficultyMode;
+    public LanguageType language;
+    public ResolutionType resolution;
+}

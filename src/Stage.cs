@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Stage : ScriptableObject
+{
+    public int ID;
+}

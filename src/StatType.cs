@@ -1,0 +1,9 @@
+public enum StatType
+{
+    Health,
+    Stamina,
+    Power,
+    Speed,
+    Paralysis,
+    Visibility
+}

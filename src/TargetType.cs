@@ -1,0 +1,5 @@
+public enum TargetType
+{
+    Personal,
+    Enemy
+}

@@ -1,0 +1,7 @@
+public enum WinType
+{
+    Draw,
+    Knockout,
+    Knockdown,
+    Timeout
+}

@@ -1,0 +1,9 @@
+public enum WrestlerState
+{
+    Idle,
+    Lewato,
+    Roffo,
+    Standby,
+    Extras,
+    Emote
+}
