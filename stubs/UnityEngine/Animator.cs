@@ -45,6 +45,8 @@ namespace UnityEngine
     {
         public string name;
         public float length;
+        /// <summary>A looping state fires its events once every length; otherwise only once.</summary>
+        public bool loop = true;
         internal readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
         internal readonly List<AnimatorStateTransition> transitions = new List<AnimatorStateTransition>();
         internal readonly List<(float time, string function, int? arg)> events = new List<(float, string, int?)>();
@@ -206,8 +208,7 @@ namespace UnityEngine
             float length = current.length;
             foreach (var e in current.events.ToList())
             {
-                // Looping states fire their events once every length.
-                double k = length > 0 ? Math.Floor((now - e.time) / length) : 0;
+                double k = length > 0 && current.loop ? Math.Floor((now - e.time) / length) : 0;
                 double at = e.time + k * length;
                 if (now >= e.time && at > before && at <= now) SendMessage(e.function, e.arg);
             }
