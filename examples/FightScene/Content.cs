@@ -34,6 +34,10 @@ public static class Content
         FillDatabase(database);
         Activate(database);
         Activate(Inactive("SaveManager").AddComponent<SaveManager>());
+        // The shop is outside this code: a save that never had the chosen items is given two each.
+        foreach (var id in new[] { firstItem, secondItem })
+            if (!SaveManager.Instance.SaveData.properties.items.ContainsKey(id))
+                SaveManager.Instance.SaveData.properties.items[id] = 2;
 
         var sound = Inactive("SoundManager").AddComponent<SoundManager>();
         sound.bgmSource = sound.gameObject.AddComponent<AudioSource>();
@@ -387,11 +391,11 @@ public static class Content
         plane.turnSpeed = 2;
         plane.awayTime = 5;
         plane.waitTime = 2;
-        plane.suspendPoint = 2;
+        plane.suspendPoint = 3;
         Trigger(plane.gameObject, 0.5f);
         plane.transform.position = new Vector3(-30, 12, 20);
         plane.waypoints = new List<Transform>();
-        foreach (var x in new[] { -15f, 0f, 15f, 30f })
+        foreach (var x in new[] { -20f, -18f, -17f, 0f, 30f })
         {
             var point = Inactive("Waypoint", null, "Waypoint");
             point.transform.position = new Vector3(x, 12, 20);

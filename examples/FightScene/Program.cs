@@ -1,7 +1,7 @@
 // The host's part, as Unity would do it: boots the game's objects, loads the Fight scene, runs the
 // player loop one frame at a time, feeds the player's input (commands from standard input) and
 // prints what the screen would show. Every figure printed is read off the game's own objects.
-//   dotnet run --project examples/FightScene -- ai|player|animtest [--tutorial] [--seed N]
+//   dotnet run --project examples/FightScene -- ai|player|animtest [--tutorial] [--seed N] [--items A,B]
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -23,12 +23,14 @@ public static class Program
         if (mode == "animtest") return AnimTest();
         if (mode != "ai" && mode != "player")
         {
-            Console.Error.WriteLine("usage: FightScene ai|player|animtest [--tutorial] [--seed N]");
+            Console.Error.WriteLine("usage: FightScene ai|player|animtest [--tutorial] [--seed N] [--items A,B]");
             return 2;
         }
 
         Content.tutorial = args.Contains("--tutorial");
-        Content.Boot(mode == "player" ? PlayerMode.Player : PlayerMode.Ai);
+        int itemsAt = Array.IndexOf(args, "--items");
+        var items = itemsAt >= 0 ? args[itemsAt + 1].Split(',').Select(int.Parse).ToArray() : new[] { 0, 1 };
+        Content.Boot(mode == "player" ? PlayerMode.Player : PlayerMode.Ai, items[0], items[1]);
         SceneManager.sceneLoaded += s => Console.WriteLine($"[scene] {s.name} loaded");
         var screen = new ScreenPrinter();
         SceneManager.LoadScene(Content.FightSceneName);
