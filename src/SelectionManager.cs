@@ -20,11 +20,6 @@ public class SelectionManager : Singleton<SelectionManager>
     public int PlayerFirstItem = -1;
     public int PlayerSecondItem = -1;
 
-    public new static SelectionManager instance
-    {
-        get { return Instance; }
-    }
-
     protected override void UponAwake() { }
     protected override void UponDestroy() { }
 

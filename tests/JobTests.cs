@@ -169,10 +169,12 @@ public class JobTests
     public void MatchEnd_SavesTheWinRewardAndUnlock_GoesToTheNextOpponent_AndTheNextRunLoadsIt()
     {
         ToLewato(select: s => { s.rounds = 1; s.matchTime = 4; });
+        var renderTexture = Camera.main.targetTexture;
         Bot.currentStats.health = 50;
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name != Content.FightSceneName, 60 * 30));
         Assert.Equal("VersusScreen", SceneManager.GetActiveScene().name);
         Assert.Equal(1, SelectionManager.Instance.opponentIndex);
+        Assert.True(renderTexture.released);
 
         var saved = Serializer.Load<SaveData>(SaveManager.Instance.FileName);
         Assert.Equal(1, saved.progress.wins);
@@ -275,6 +277,7 @@ public class JobTests
         Step();
         var botAnimator = Fight.secondPlayer.GetComponent<Animator>();
         Assert.Equal(SceneUtils.GetTransformByTag(Fight.firstPlayer.transform, "HeadPoint").position, botAnimator.lookAtPosition);
+        Assert.True(Fight.firstPlayer.GetComponent<Animator>().lookAtWeight > 0);
         Place(1.6f);
         Press(UI.thirdButton);
         Run(3);

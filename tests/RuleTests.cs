@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static World;
+using Object = UnityEngine.Object;
 
 /// <summary>The rules, branches and error paths that the jobs rest on.</summary>
 public class FightManagerRuleTests
@@ -486,5 +487,44 @@ public class ItemRuleTests
         items.UseItem(0);
         Assert.Equal(4, Player.currentStats.stamina);
         Assert.Equal(0, SaveManager.Instance.SaveData.properties.items[0]);
+    }
+}
+
+public class ScreenRuleTests
+{
+    [Theory]
+    [InlineData(ResolutionType.Native, 1280)]
+    [InlineData(ResolutionType.x2Downscale, 1024)]
+    [InlineData(ResolutionType.x3Downscale, 768)]
+    public void RenderResolution_FollowsTheConfiguredSetting(ResolutionType resolution, int width)
+    {
+        Boot(PlayerMode.Player, s => SaveManager.Instance.SaveData.config.resolution = resolution);
+        Assert.Equal(width, Camera.main.targetTexture.width);
+    }
+
+    [Fact]
+    public void QualityEffects_AreOffOutsideTheirQualityLevels_AndScrollingWrapsItsOffset()
+    {
+        QualitySettings.SetQualityLevel(0);
+        Boot(PlayerMode.Player);
+        QualitySettings.SetQualityLevel(2);
+        Assert.Null(Object.FindObjectOfType<QualityEffects>());
+        var material = Object.FindObjectOfType<ScrollingTexture>().rend.sharedMaterial;
+        material.SetTextureOffset("_MainTex", new Vector2(0, -1.48f));
+        Run(2);
+        Assert.Equal(1.32f, material.GetTextureOffset("_MainTex").y, 3);
+    }
+
+    [Fact]
+    public void LocalizedUI_SetOtherFillsTheOtherLabel()
+    {
+        Boot(PlayerMode.Player);
+        var other = new GameObject("Other").AddComponent<UnityEngine.UI.Text>();
+        var label = new GameObject("Label").AddComponent<LocalizedUI>();
+        label.id = 49;
+        label.type = LocalizedUI.LocalUIType.OtherText;
+        label.other = other.gameObject;
+        label.SetOther();
+        Assert.Equal("Time Out", other.text);
     }
 }
