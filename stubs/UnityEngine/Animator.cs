@@ -14,7 +14,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         public float length;
-        public float normalizedTime;
     }
 
     public class RuntimeAnimatorController : Object
@@ -154,7 +153,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             var state = current ?? controller?.states.FirstOrDefault();
-            return new AnimatorStateInfo { length = state?.length ?? 0, normalizedTime = state == null || state.length == 0 ? 0 : stateTime / state.length };
+            return new AnimatorStateInfo { length = state?.length ?? 0 };
         }
 
         public void SetLookAtWeight(float weight) => lookAtWeight = weight;

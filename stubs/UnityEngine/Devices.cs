@@ -43,8 +43,8 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        public static int vibrations { get; private set; }
-        public static void Vibrate() => vibrations++;
+        /// <summary>No device here to shake.</summary>
+        public static void Vibrate() { }
     }
 
     public class Texture : Object
