@@ -248,6 +248,8 @@ public class JobTests
         var focus = Object.FindObjectOfType<FocusTargetGroup>().transform.position;
         Assert.Equal(Vector3.Lerp(Fight.firstPlayer.transform.position, Fight.secondPlayer.transform.position, 0.5f), focus);
         Assert.Equal(new Vector3(focus.x, 2, -6), cam.transform.position);
+        cam.GetComponent<GameCam>().Shake();
+        Assert.NotEqual(Vector3.zero, cam.GetComponent<CameraShake>().offset);
         Assert.Equal(1280, cam.targetTexture.width);
         Assert.Equal(1f, Object.FindObjectOfType<FrameResolutionTimer>().scale);
         Assert.Same(cam.targetTexture, Object.FindObjectOfType<RenderCam>().outputTarget.material.GetTexture("_MainTex"));
