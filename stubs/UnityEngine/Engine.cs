@@ -19,7 +19,6 @@ namespace UnityEngine
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         private static readonly List<(Object obj, float time)> destroys = new List<(Object, float)>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-        private static long order;
         public static int frameCount { get; private set; }
 
         internal class Invocation
@@ -79,11 +78,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void Register(Component c)
-        {
-            if (c is MonoBehaviour mb) mb.order = order++;
-            registered.Add(c);
-        }
+        internal static void Register(Component c) => registered.Add(c);
 
         internal static void Awaken(Component c)
         {

@@ -152,7 +152,6 @@ namespace UnityEngine
     {
         internal bool awoken;
         internal bool started;
-        internal long order;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 

@@ -1,11 +1,7 @@
 // Stand-in of the Unity engine: Object with Unity's null semantics, Instantiate, Destroy,
 // DontDestroyOnLoad and FindObjectOfType; ScriptableObject; attributes, Debug and Application.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
