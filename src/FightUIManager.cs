@@ -173,6 +173,10 @@ public class FightUIManager : MonoBehaviour
 
                 AddActionButtonListener(thirdButton, EventTriggerType.PointerDown, actionMethod);
 
+                actionMethod = new ActionButtonDelegate(attackCode.Dodge);
+
+                AddActionButtonListener(fourthButton, EventTriggerType.PointerDown, actionMethod);
+
                 // Every item button calls the same UseItem, told apart only by the id captured
                 // when the listener is added.
                 ItemButtonDelegate itemMethod = new ItemButtonDelegate(itemCode.UseItem);

@@ -61,7 +61,7 @@ public class JobTests
     }
 
     [Fact]
-    public void PlayerAttacks_LightPunchesAlternate_AndEachMovePaysItsStamina()
+    public void PlayerAttacks_LightPunchesAlternate_TheDodgeButtonDodges_AndEachMovePaysItsStamina()
     {
         ToLewato();
         float stamina = Player.currentStats.stamina;
@@ -77,6 +77,10 @@ public class JobTests
         Press(UI.secondButton);
         Assert.Equal(stamina - 3, Player.currentStats.stamina, 3);
         Assert.True(Fight.firstPlayer.GetComponent<Animator>().GetBool("Uppercut"));
+        Run(35);
+        stamina = Player.currentStats.stamina;
+        Press(UI.fourthButton);
+        Assert.Equal((stamina - 0.7f, WrestlerAction.Dodge), (Player.currentStats.stamina, Player.currentAction));
     }
 
     [Fact]

@@ -332,6 +332,7 @@ public static class Content
         ui.firstButton = Button(canvas, "Punch");
         ui.secondButton = Button(canvas, "Uppercut");
         ui.thirdButton = Button(canvas, "Grab", true);
+        ui.fourthButton = Button(canvas, "Dodge");
         ui.firstItemButton = Button(canvas, "Item1", true);
         ui.secondItemButton = Button(canvas, "Item2", true);
         var announcer = UI<Text>(canvas, "Announcer");

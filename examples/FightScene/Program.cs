@@ -63,7 +63,7 @@ public static class Program
     private static readonly Dictionary<string, Func<FightUIManager, EventTrigger>> Buttons = new Dictionary<string, Func<FightUIManager, EventTrigger>>
     {
         ["forward"] = ui => ui.forwardButton, ["back"] = ui => ui.backButton, ["punch"] = ui => ui.firstButton,
-        ["uppercut"] = ui => ui.secondButton, ["grab"] = ui => ui.thirdButton,
+        ["uppercut"] = ui => ui.secondButton, ["grab"] = ui => ui.thirdButton, ["dodge"] = ui => ui.fourthButton,
         ["item1"] = ui => ui.firstItemButton, ["item2"] = ui => ui.secondItemButton,
     };
 
@@ -79,6 +79,7 @@ public static class Program
         {
             case "wait":
                 for (int i = 0; i < int.Parse(arg) && InFight(); i++) Frame(screen);
+                if (InFight()) screen.Print(status: true);
                 break;
             case "press":
             case "release":
@@ -135,7 +136,7 @@ public static class Program
     }
 }
 
-/// <summary>Prints what changed on the screen since the last frame, and a status line each second.</summary>
+/// <summary>Prints what changed on the screen since the last frame, and a status line each second and after a wait.</summary>
 public class ScreenPrinter
 {
     private readonly Dictionary<string, string> shown = new Dictionary<string, string>();
@@ -148,7 +149,7 @@ public class ScreenPrinter
         if (!string.IsNullOrEmpty(value)) Console.WriteLine(string.Format(format, value));
     }
 
-    public void Print()
+    public void Print(bool status = false)
     {
         var ui = UnityEngine.Object.FindObjectOfType<FightUIManager>();
         var fight = FightManager.Instance;
@@ -164,7 +165,7 @@ public class ScreenPrinter
         Show("aura2", Aura(fight.secondPlayer), $"[{at}] P2 AURA {{0}}");
 
         int second = (int)Time.time;
-        if (second == lastSecond) return;
+        if (second == lastSecond && !status) return;
         lastSecond = second;
         float distance = Vector3.Distance(fight.firstPlayer.transform.position, fight.secondPlayer.transform.position);
         string bar = ui.resistanceHolder.activeSelf ? ui.resistanceBar.fillAmount.ToString("F3") : "-";
