@@ -30,6 +30,7 @@ public class JobTests
     public void RoundIntro_CallsOutThenStartsTheTimer_AndTimeoutEndsTheRound()
     {
         Boot(PlayerMode.Ai, s => s.matchTime = 3);
+        Assert.Equal("3", UI.timer.text);
         Assert.True(RunUntil(() => Fight.firstFightState == WrestlerState.Lewato));
         Assert.Equal(new[] { "Round 1", "Ready", "Fight!" }, CallOuts);
         Assert.Equal("3", UI.timer.text);

@@ -316,8 +316,8 @@ public static class Content
         fightManager.isTutorial = tutorial;
 
         var canvas = Inactive("Canvas");
-        var ui = canvas.AddComponent<FightUIManager>();
         canvas.AddComponent<FightStarter>();
+        var ui = canvas.AddComponent<FightUIManager>();
         ui.firstPlayerHolder = Holder(canvas, "P1", out ui.firstPlayerHealth, out ui.firstPlayerHealthTrail, out ui.firstPlayerStamina, out ui.firstPlayerName);
         ui.secondPlayerHolder = Holder(canvas, "P2", out ui.secondPlayerHealth, out ui.secondPlayerHealthTrail, out ui.secondPlayerStamina, out ui.secondPlayerName);
         ui.resistanceHolder = Inactive("Resistance", canvas.transform);
