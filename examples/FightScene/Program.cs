@@ -54,10 +54,10 @@ public static class Program
 
     private static bool InFight() => SceneManager.GetActiveScene().name == Content.FightSceneName;
 
-    private static void Frame(ScreenPrinter screen)
+    private static void Frame(ScreenPrinter screen, bool status = false)
     {
         Engine.Step();
-        screen.Print();
+        screen.Print(status);
     }
 
     private static readonly Dictionary<string, Func<FightUIManager, EventTrigger>> Buttons = new Dictionary<string, Func<FightUIManager, EventTrigger>>
@@ -78,8 +78,7 @@ public static class Program
         switch (words[0].ToLowerInvariant())
         {
             case "wait":
-                for (int i = 0; i < int.Parse(arg) && InFight(); i++) Frame(screen);
-                if (InFight()) screen.Print(status: true);
+                for (int i = 0, n = int.Parse(arg); i < n && InFight(); i++) Frame(screen, status: i == n - 1);
                 break;
             case "press":
             case "release":
