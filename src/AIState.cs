@@ -323,7 +323,8 @@ public class AIState : MonoBehaviour {
         attackState.aiMat.SetColor("_RimColor", Color.yellow);
 
         ChaseState moveState = brainScript.stateMachine.GetBehaviour<ChaseState>();
-        // Speed is zeroed for the duration and the saved value is restored at the end.
+        // Speed is zeroed for the duration and the speed it took is given back at the end, so
+        // overlapping stuns and slows each undo only their own change.
         float origSpeed = moveState.Speed;
         moveState.Speed = 0;
 
@@ -340,7 +341,7 @@ public class AIState : MonoBehaviour {
         } while (countdown > 0);
 
         attackState.aiMat.SetColor("_RimColor", attackState.origAura);
-        moveState.Speed = origSpeed;
+        moveState.Speed += origSpeed;
         brainScript.currentAction = WrestlerAction.Neutral;
     }
     #endregion

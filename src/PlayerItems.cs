@@ -166,10 +166,11 @@ public class PlayerItems : MonoBehaviour
                             moveState.Speed -= stats.amount;
                         }
 
-                        // The speed saved before the debuff is put back afterwards, so overlapping
-                        // debuffs restore the value seen when each started.
+                        // The speed the debuff took is given back afterwards, so overlapping
+                        // debuffs each undo only their own part.
+                        origStat -= moveState.Speed;
                         yield return new WaitForSeconds(time);
-                        moveState.Speed = origStat;
+                        moveState.Speed += origStat;
                     }
                 }
             }
@@ -198,8 +199,11 @@ public class PlayerItems : MonoBehaviour
                     if (stats.amount < 1) { attackScript.AttackDamage += attackScript.MaxAttack * stats.amount; }
                     else { attackScript.AttackDamage += stats.amount; }
 
+                    // Only the power this buff added is taken off again, so overlapping buffs each
+                    // undo their own part.
+                    origStat = attackScript.AttackDamage - origStat;
                     yield return new WaitForSeconds(time);
-                    attackScript.AttackDamage = origStat;
+                    attackScript.AttackDamage -= origStat;
 
                     Invoke("ResetAura", 0);
                 }

@@ -463,6 +463,18 @@ public class ItemRuleTests
         items.UseItem(3);
         Run(2);
         Assert.Equal((WrestlerAction.Stunned, 0f), (Bot.currentAction, chase.Speed));
+
+        // Overlapping slows and stuns each give back only what they took.
+        SaveManager.Instance.SaveData.properties.items[2] = SaveManager.Instance.SaveData.properties.items[3] = 2;
+        Run(60 * 4);
+        items.UseItem(2);
+        Run(60);
+        items.UseItem(2);
+        items.UseItem(3);
+        Run(60);
+        items.UseItem(3);
+        Run(60 * 6);
+        Assert.Equal(0.9f, chase.Speed, 3);
     }
 
     [Fact]
@@ -472,6 +484,16 @@ public class ItemRuleTests
         var attack = Fight.firstPlayer.GetComponent<PlayerAttack>();
         items.UseItem(4);
         Assert.Equal(8, attack.AttackDamage);
+        Run(60 * 5 + 5);
+        // Overlapping buffs each take off only the power they added.
+        SaveManager.Instance.SaveData.properties.items[4] = 2;
+        attack.AttackDamage = 2;
+        items.UseItem(4);
+        Run(60);
+        items.UseItem(4);
+        Assert.Equal(8, attack.AttackDamage);
+        Run(60 * 5 + 5);
+        Assert.Equal(2, attack.AttackDamage);
         items.UseItem(5);
         Assert.True(Fight.secondPlayer.GetComponent<AIState>().invisibleTarget);
         Run(60 * 5 + 5);
