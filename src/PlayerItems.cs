@@ -58,13 +58,12 @@ public class PlayerItems : MonoBehaviour
     }
 
     /// <summary>
-    /// The item is consumed from the save before the state check, so using it outside Lewato spends
-    /// it with no effect.
+    /// Outside Lewato the item does nothing and is kept; otherwise it is consumed from the save.
     /// </summary>
     public void UseItem(int id)
     {
-        if (!SaveManager.Instance.SaveData.properties.UseItem(id)) { return; }
         if (infoScript.currentState != WrestlerState.Lewato) { return; }
+        if (!SaveManager.Instance.SaveData.properties.UseItem(id)) { return; }
 
         uiScript.UpdateItemButtons();
 

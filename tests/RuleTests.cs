@@ -501,14 +501,14 @@ public class ItemRuleTests
     }
 
     [Fact]
-    public void AnItemUsedOutsideTheExchange_IsSpentWithoutEffect()
+    public void AnItemUsedOutsideTheExchange_IsKeptWithoutEffect()
     {
         var items = Items();
         Player.currentStats.stamina = 4;
         Player.currentState = WrestlerState.Standby;
         items.UseItem(0);
         Assert.Equal(4, Player.currentStats.stamina);
-        Assert.Equal(0, SaveManager.Instance.SaveData.properties.items[0]);
+        Assert.Equal(1, SaveManager.Instance.SaveData.properties.items[0]);
     }
 }
 
