@@ -75,8 +75,9 @@ public class FightManager : Singleton<FightManager>
         this.maxMatchTime = maxMatchTime;
         this.firstPlayerMode = firstPlayerMode;
         this.secondPlayerMode = secondPlayerMode;
-        // matches survives scene reloads, so it is only set to 1 on the very first fight, when it
-        // is still zero.
+        // matches survives scene reloads, so it is only set to 1 on the first fight of a campaign,
+        // when it is still zero. That fight also starts the undefeated streak.
+        streak = matches == 0 || streak;
         matches = matches == 0 ? 1 : matches;
 
         referencerScript = FindObjectOfType<FightReferencer>();
@@ -442,6 +443,9 @@ public class FightManager : Singleton<FightManager>
 
         ResetValues(true);
         ResetReferences();
+        // The next fight starts a new campaign: its first match, with the full prelude.
+        matches = 0;
+        initialized = false;
         SoundManager.Instance.PlayBGM("Bgm3");
         SelectionManager.Instance.ResetValues();
         SceneManager.LoadScene("MainMenu");
@@ -502,14 +506,13 @@ public class FightManager : Singleton<FightManager>
     {
         if (firstPlayerMode == PlayerMode.Player)
         {
-            if (draw)
+            if (finalWinner == PlayerNumber.Draw)
             {
-                // A draw or a loss ends the undefeated streak. Nothing in this class sets streak
-                // back to true, and a startup reset clears it.
+                // A draw or a loss ends the undefeated streak that Init starts with each campaign.
                 streak = false;
                 SaveManager.Instance.SaveData.progress.draws++;
             }
-            else if (winner == PlayerNumber.First)
+            else if (finalWinner == PlayerNumber.First)
             {
                 SaveManager.Instance.SaveData.progress.wins++;
 
@@ -536,7 +539,7 @@ public class FightManager : Singleton<FightManager>
                 }
                 SaveManager.Instance.SaveData.properties.money += reward;
             }
-            else if (winner == PlayerNumber.Second)
+            else if (finalWinner == PlayerNumber.Second)
             {
                 streak = false;
                 SaveManager.Instance.SaveData.progress.losses++;
@@ -571,7 +574,6 @@ public class FightManager : Singleton<FightManager>
             finalWinner = PlayerNumber.Draw;
             countingDown = false;
             continueFight = false;
-            streak = false;
         }
     }
 
@@ -761,10 +763,12 @@ public class FightManager : Singleton<FightManager>
     {
         yield return StartCoroutine(uiScript.FinishAnnounce());
 
-        // matchEnd means a side reached maxRounds. Otherwise only this round's stats are saved and
-        // the same scene reloads for the next round.
+        // matchEnd means a side reached maxRounds, and the match's result is saved with this round's
+        // stats. Otherwise only this round's stats are saved and the same scene reloads for the next
+        // round.
         if (matchEnd) // Campaign Active
         {
+            SaveRoundResults();
             SaveMatchResults();
             bool matchWin = finalWinner == PlayerNumber.First;
             bool rematch = false;

@@ -87,7 +87,7 @@ public class JobTests
     [Fact]
     public void Hits_NeutralBlocks_AnAttackingOrStunnedFighterTakesDamage_AndZeroHealthIsAKnockout()
     {
-        ToLewato();
+        ToLewato(select: s => s.rounds = 1);
         Place(1.4f);
         Assert.True(RunUntil(() => Player.currentAction == WrestlerAction.Dodge, 600));
         Assert.Equal(100, Player.currentStats.health);
@@ -108,6 +108,8 @@ public class JobTests
         Run(3);
         Assert.Equal(0.13f, Time.timeScale);
         Assert.True(RunUntil(() => CallOuts.Contains("KO")));
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name != Content.FightSceneName, 60 * 30));
+        Assert.Equal((1, 1), (SaveManager.Instance.SaveData.progress.wins, SaveManager.Instance.SaveData.progress.knockouts));
     }
 
     [Fact]
@@ -186,8 +188,18 @@ public class JobTests
         Assert.Equal(100, saved.properties.money);
         Assert.False(saved.properties.wrestlerData[1].locked);
 
+        SceneManager.LoadScene(Content.FightSceneName);
+        Step();
+        Bot.currentStats.health = 50;
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name != Content.FightSceneName, 60 * 30));
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal(100 + 100 + 500 + 250, SaveManager.Instance.SaveData.properties.money);
+        SceneManager.LoadScene(Content.FightSceneName);
+        Step();
+        Assert.Equal(1, Fight.matches);
+
         Boot(PlayerMode.Player, saveDir: SaveDir);
-        Assert.Equal(1, SaveManager.Instance.SaveData.progress.wins);
+        Assert.Equal(2, SaveManager.Instance.SaveData.progress.wins);
     }
 
     [Fact]
@@ -225,6 +237,11 @@ public class JobTests
         UI.EndTutorial();
         Assert.False(UI.tutorialHolder.activeSelf);
         Assert.True(RunUntil(() => CallOuts.Contains("Round 1"), 120));
+        UI.Quit();
+        Run(2);
+        SceneManager.LoadScene(Content.FightSceneName);
+        Run(2);
+        Assert.True(UI.tutorialHolder.activeSelf);
     }
 
     [Fact]

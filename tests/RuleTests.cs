@@ -130,14 +130,14 @@ public class FightManagerRuleTests
 
         Call(Fight, "SaveMatchResults");
         Assert.Equal(1, progress.draws);
-        Fight.draw = false;
-        Fight.winner = PlayerNumber.First;
+        // A drawn last round that brings the first player to the round limit wins the match.
+        Fight.finalWinner = PlayerNumber.First;
         Fight.matches = Fight.maxMatches;
         Fight.streak = true;
         Call(Fight, "SaveMatchResults");
         Assert.Equal(100 + 500 + 250, SaveManager.Instance.SaveData.properties.money);
         Assert.False(SaveManager.Instance.SaveData.properties.wrestlerData[1].locked);
-        Fight.winner = PlayerNumber.Second;
+        Fight.finalWinner = PlayerNumber.Second;
         Call(Fight, "SaveMatchResults");
         Assert.Equal((1, 1), (progress.wins, progress.losses));
     }
