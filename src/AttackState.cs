@@ -113,7 +113,9 @@ public class AttackState : StateMachineBehaviour {
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
         attacking = false;
         attackBurst = 0;
-        stateScript.CancelInvoke("AttackWait");
+        if (attackWaitCoroutine != null) {
+            stateScript.StopCoroutine(attackWaitCoroutine);
+        }
         animator.SetInteger("AttackBurst", attackBurst);
 
         // Only Attack is cleared, so a running stun keeps its Stunned action.

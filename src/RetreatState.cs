@@ -13,6 +13,8 @@ public class RetreatState : StateMachineBehaviour
     public CharacterController controller;
     protected GameObject go;
 
+    private IEnumerator retreatWaitCoroutine;
+
     //Variables
     public float Stamina
     {
@@ -51,7 +53,8 @@ public class RetreatState : StateMachineBehaviour
             Animator.SetFloat("Forward", Speed * forward);
             Animator.SetFloat("Breathe", (Speed * forward) < 0.5f ? 0.5f : (Speed * forward));
 
-            stateScript.StartCoroutine(RetreatWait(3.25f));
+            retreatWaitCoroutine = RetreatWait(3.25f);
+            stateScript.StartCoroutine(retreatWaitCoroutine);
         }
 
         brainScript.moveDirection = MoveDirection.Backward;
@@ -60,6 +63,7 @@ public class RetreatState : StateMachineBehaviour
     override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         brainScript.moveDirection = MoveDirection.None;
+        if (retreatWaitCoroutine != null) stateScript.StopCoroutine(retreatWaitCoroutine);
 
         forward = 0;
 

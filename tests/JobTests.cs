@@ -129,6 +129,13 @@ public class JobTests
         Assert.True(closest < Content.AttackDistance);
         Assert.True(leastStamina < 28);
 
+        // A retreat cut short by a standby leaves no RetreatEnd behind for the next one.
+        Assert.True(RunUntil(() => Bot.stateMachine.currentStateName == "Retreat", 60 * 10));
+        Fight.secondFightState = WrestlerState.Standby;
+        Run(60 * 4);
+        Assert.False(Bot.stateMachine.GetBool("RetreatEnd"));
+        Fight.secondFightState = WrestlerState.Lewato;
+
         Bot.currentStats.health = 50;
         Assert.True(RunUntil(() => Fight.roffoInitiator == PlayerNumber.Second, 60 * 40));
         Assert.True(RunUntil(() => Fight.roffoMode == RoffoMode.Smash && Fight.secondFightState == WrestlerState.Roffo, 60 * 30));
