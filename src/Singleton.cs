@@ -15,6 +15,7 @@ public abstract class Singleton<T> : SingletonBase<T> where T : Singleton<T>
 				else if (instance != this)
 				{
 					Destroy(gameObject);
+					return;
 				}
 				DontDestroyOnLoad(gameObject);
 			}
@@ -25,7 +26,10 @@ public abstract class Singleton<T> : SingletonBase<T> where T : Singleton<T>
 
 	public void OnDestroy()
 	{
-		applicationQuit = true;
+		if (instance == this)
+		{
+			applicationQuit = true;
+		}
 
 		UponDestroy();
 	}

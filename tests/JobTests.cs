@@ -406,5 +406,12 @@ public class JobTests
         Assert.Same(fight, Fight);
         Assert.True(fight);
         Assert.True(TempManager.Instance == null);
+
+        // Later duplicates are destroyed too, and a duplicate doesn't run its own set-up.
+        var duplicate = new GameObject("FightManager").AddComponent<FightManager>();
+        var save = new GameObject("SaveManager").AddComponent<SaveManager>();
+        Run(1);
+        Assert.False(duplicate || save);
+        Assert.Null(save.SaveData);
     }
 }
