@@ -240,8 +240,7 @@ public class FightUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Refreshes the item icons after the selection changes. Nothing here re-enables an icon once
-    /// it has been hidden.
+    /// Refreshes the item icons after the selection changes, showing only those that have a sprite.
     /// </summary>
     public void UpdateItemButtons()
     {
@@ -252,8 +251,8 @@ public class FightUIManager : MonoBehaviour
         firstItemButton.transform.GetChild(0).GetComponent<Image>().sprite = firstSprite = SingletonBase<SaveManager>.Instance.SaveData.properties.GetItemSprite(SingletonBase<SelectionManager>.Instance.PlayerFirstItem);
         secondItemButton.transform.GetChild(0).GetComponent<Image>().sprite = secondSprite = SingletonBase<SaveManager>.Instance.SaveData.properties.GetItemSprite(SingletonBase<SelectionManager>.Instance.PlayerSecondItem);
 
-        if (firstSprite == null) { firstItemButton.transform.GetChild(0).GetComponent<Image>().enabled = false; }
-        if (secondSprite == null) { secondItemButton.transform.GetChild(0).GetComponent<Image>().enabled = false; }
+        firstItemButton.transform.GetChild(0).GetComponent<Image>().enabled = firstSprite != null;
+        secondItemButton.transform.GetChild(0).GetComponent<Image>().enabled = secondSprite != null;
     }
 
     private void Update()

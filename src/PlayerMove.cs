@@ -62,9 +62,9 @@ public class PlayerMove : MonoBehaviour
         {
             controller.Move(transform.forward * 4 * Time.smoothDeltaTime);
         }
-        // The cast truncates toward zero, so an axis value of 0.9 counts as standing still and
-        // still regenerates stamina.
-        if ((int)forward == 0)
+        // Any movement, a partial ramp or axis value included, spends stamina; standing still
+        // regenerates it.
+        if (forward == 0)
         {
             ExpendStamina(0.03f);
         }

@@ -20,9 +20,12 @@ public class RenderCam : MonoBehaviour
         rt = cam.targetTexture;
         if (rt && rt.width == w && rt.height == h)
             return;
-        // The old texture is released before being replaced, freeing its GPU memory.
+        // The old texture is released and destroyed before being replaced, freeing its GPU memory.
         if (rt)
+        {
             rt.Release();
+            Destroy(rt);
+        }
         cam.targetTexture = rt = new RenderTexture(w, h, 24);
         outputTarget.material.SetTexture("_MainTex", cam.targetTexture);
     }
