@@ -191,7 +191,7 @@ public class FightManager : Singleton<FightManager>
         if (winType == WinType.Knockout)
         {
             camScript.Zoom();
-            StartCoroutine(SlowMotion(0.010f, 0.13f, 3.2f));
+            StartCoroutine(SlowMotion(0.01f, 0.13f, 3.2f));
         }
 
         // Only the first call in a round records the KO time and winner. A second call within
@@ -516,8 +516,7 @@ public class FightManager : Singleton<FightManager>
             {
                 SaveManager.Instance.SaveData.progress.wins++;
 
-                var reward = 0;
-                reward = SelectionManager.Instance.GetGameMode().ModeRewards.matchReward;
+                var reward = SelectionManager.Instance.GetGameMode().ModeRewards.matchReward;
                 // The completion and streak bonuses are paid only when the last match of the mode
                 // is won.
                 if (matches == maxMatches) // Reward extra for completing the mode entirely
@@ -685,9 +684,9 @@ public class FightManager : Singleton<FightManager>
 
         // Check Cancel
         var startTime = Time.time;
-        // The second player's grab window is hard-coded at 0.3 s, while the first player's uses
+        // A grab by the first player can be cancelled for 0.3 s, one by the second player for
         // minRoffoExitTime. The initiator keeps the grab if no cancel arrives inside this window.
-        float cancelTime = initiator == PlayerNumber.First ? 0.300f : minRoffoExitTime;
+        float cancelTime = initiator == PlayerNumber.First ? 0.3f : minRoffoExitTime;
         
         while (true)
         {
@@ -733,7 +732,7 @@ public class FightManager : Singleton<FightManager>
         // before the announcement holds them.
         firstFightState = WrestlerState.Roffo;
         secondFightState = WrestlerState.Roffo;
-        yield return new WaitForSeconds(0.060f);
+        yield return new WaitForSeconds(0.06f);
 
         firstFightState = WrestlerState.Standby;
         secondFightState = WrestlerState.Standby;
@@ -771,7 +770,6 @@ public class FightManager : Singleton<FightManager>
             SaveRoundResults();
             SaveMatchResults();
             bool matchWin = finalWinner == PlayerNumber.First;
-            bool rematch = false;
 
             // Loser Choice
             if (!matchWin)
@@ -783,7 +781,6 @@ public class FightManager : Singleton<FightManager>
                 {
                     initialized = false;
                     continueFight = false;
-                    rematch = true;
                     ReloadScene(true);
                 }
                 else if (!continueFight)
