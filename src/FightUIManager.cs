@@ -284,15 +284,15 @@ public class FightUIManager : MonoBehaviour
 
             if (health < 0.5f)
             {
-                float val = 0f;
+                float alpha = 0f;
 
                 // Below 10% health the frame is fully opaque, and from 10% to under 50% it is half
                 // opaque. Update writes this alpha every frame while health stays under half.
-                if (health < 0.1f) val = 1f;
-                else if (health < 0.5f) val = .5f;
+                if (health < 0.1f) alpha = 1f;
+                else if (health < 0.5f) alpha = .5f;
     
                 Color bloodFrameColor = bloodFrame.color;
-                bloodFrameColor.a = val;
+                bloodFrameColor.a = alpha;
                 bloodFrame.color = bloodFrameColor;
 
                 // The flag keeps repeated frames from stacking extra FadeBlood repeats. FadeBlood
@@ -428,8 +428,8 @@ public class FightUIManager : MonoBehaviour
 
         if (wrestlerState == WrestlerState.Lewato)
         {
-            // Winner starts at 0, and equal health leaves it there.
-            PlayerNumber winner = 0;
+            // The loser starts as None, and equal health leaves it there.
+            PlayerNumber loser = PlayerNumber.None;
             float firstPlayerHealth = 0f;
             float secondPlayerHealth = 0f;
 
@@ -459,19 +459,19 @@ public class FightUIManager : MonoBehaviour
 
             if (firstPlayerHealth > secondPlayerHealth)
             {
-                winner = PlayerNumber.Second;
+                loser = PlayerNumber.Second;
             }
 
             else  if (firstPlayerHealth < secondPlayerHealth)
             {
-                winner = PlayerNumber.First;
+                loser = PlayerNumber.First;
             }
 
             // This is set before EndRound so FinishAnnounce can open with the timeout call-out.
             // FinishAnnounce clears it.
             timeout = true;
 
-            SingletonBase<FightManager>.Instance.EndRound(winner, WinType.Timeout);
+            SingletonBase<FightManager>.Instance.EndRound(loser, WinType.Timeout);
         }
 
 
@@ -486,21 +486,21 @@ public class FightUIManager : MonoBehaviour
 
             else if (roffoMode == RoffoMode.Smash)
             {
-                PlayerNumber winner = 0;
+                PlayerNumber loser = PlayerNumber.None;
 
                 // The bar starts at 0.5 in StartResistance. An exact 0.5 at timeout leaves the
-                // winner at 0.
+                // loser at None.
                 if (resistanceBar.fillAmount > 0.5f)
                 {
-                    winner = PlayerNumber.Second;
+                    loser = PlayerNumber.Second;
                 }
 
                 else  if (resistanceBar.fillAmount < 0.5f)
                 {
-                    winner = PlayerNumber.First;
+                    loser = PlayerNumber.First;
                 }
 
-                SingletonBase<FightManager>.Instance.EndRoffoSmash(winner);
+                SingletonBase<FightManager>.Instance.EndRoffoSmash(loser);
             }
         }
     }
@@ -894,11 +894,11 @@ public class FightUIManager : MonoBehaviour
 
         // The gap is split into 25 steps. For example, going from 0.8 to 0.5 drops 0.012 per step.
         // The last step can land just under the target.
-        float time = bar.fillAmount - fillAmount;
+        float gap = bar.fillAmount - fillAmount;
 
         do
         {
-            bar.fillAmount -= time / 25f;
+            bar.fillAmount -= gap / 25f;
             yield return new WaitForSeconds(.003f);
         }
 
