@@ -140,9 +140,9 @@ public class HitState : StateMachineBehaviour
                 {
                     PoolManager.Instance.UseParticle(0, contactPoint);
 
-                    float halfDamage = damage / 6;
+                    float damageInflict = damage / 6;
 
-                    FightManager.Instance.RoffoHit(halfDamage, brainScript.playerNumber);
+                    FightManager.Instance.RoffoHit(damageInflict, brainScript.playerNumber);
                     camScript.Zoom();
                     SoundManager.Instance.PlaySFX("daan");
                 }
@@ -150,9 +150,9 @@ public class HitState : StateMachineBehaviour
                 {
                     PoolManager.Instance.UseParticle(1, contactPoint);
 
-                    float halfDamage = damage / 3;
+                    float damageInflict = damage / 3;
 
-                    FightManager.Instance.RoffoHit(halfDamage, brainScript.playerNumber);
+                    FightManager.Instance.RoffoHit(damageInflict, brainScript.playerNumber);
                     Animator.SetTrigger("PunchHitRoffo");
 
                     camScript.Zoom();

@@ -26,9 +26,9 @@ public class LocalizedUI : MonoBehaviour
 
     public string GetText()
     {
-        LocalizedString tmp = Database.Instance.localizedObject.GetLocalText(id);
+        LocalizedString localizedString = Database.Instance.localizedObject.GetLocalText(id);
         var language = SaveManager.Instance.SaveData.config.language;
-        return tmp.GetText(language);
+        return localizedString.GetText(language);
     }
 
     public void SetOther()

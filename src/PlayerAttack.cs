@@ -82,9 +82,9 @@ public class PlayerAttack : MonoBehaviour
         infoScript = GetComponent<PlayerInfo>();
 
         AttackPoint[] attackPoints = GetComponentsInChildren<AttackPoint>();
-        foreach (var item in attackPoints)
+        foreach (var attackPoint in attackPoints)
         {
-            item.Init(this);
+            attackPoint.Init(this);
         }
     }
 

@@ -61,9 +61,9 @@ public class PlayerHit : MonoBehaviour
         hitParticle = Database.Instance.GetParticle(1);
 
         Hitbox[] hitboxes = GetComponentsInChildren<Hitbox>();
-        foreach (var item in hitboxes)
+        foreach (var hitbox in hitboxes)
         {
-            item.Init(this);
+            hitbox.Init(this);
         }
     }
 

@@ -249,14 +249,14 @@ public class PlayerState : MonoBehaviour
             //Dance animator management
             if (!animator.GetBool("Dance1") && !animator.GetBool("Dance2"))
             {
-                int randNum = FightManager.Instance.danceType;
+                int danceType = FightManager.Instance.danceType;
                 animator.SetBool("Dance1", false);
                 animator.SetBool("Dance2", false);
-                if (randNum == 1)
+                if (danceType == 1)
                 {
                     animator.SetBool("Dance1", true);
                 }
-                else if (randNum == 2)
+                else if (danceType == 2)
                 {
                     animator.SetBool("Dance2", true);
                 }
