@@ -95,13 +95,10 @@ public class FrameResolutionTimer : MonoBehaviour
 
         Debug.Log(targetFps);
 
-        float scale = 1;
-
         if (targetFps <= 39) { scale = 0.6f; }
         else if (targetFps <= 52) { scale = 0.8f; }
         else { scale = 1f; }
 
-        this.scale = scale;
         return scale;
     }
 }

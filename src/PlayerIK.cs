@@ -57,13 +57,13 @@ public class PlayerIK : MonoBehaviour
     /// <summary>
     /// Same stepping as the look weight, applied to the position or rotation weight of one IK goal.
     /// </summary>
-    void LerpTranslativeWeight(PlayerIK.TranslativeWeight weightType, AvatarIKGoal goal, float targetWeight, float damp)
+    void LerpTranslativeWeight(TranslativeWeight weightType, AvatarIKGoal goal, float targetWeight, float damp)
     {
         float weightValue = weightType == TranslativeWeight.Rotation ? animator.GetIKRotationWeight(goal) : animator.GetIKPositionWeight(goal);
 
         if (weightValue != targetWeight)
         {
-            weightValue += weightValue < targetWeight ? damp * Time.deltaTime : -damp * Time.deltaTime;;
+            weightValue += weightValue < targetWeight ? damp * Time.deltaTime : -damp * Time.deltaTime;
         }
 
         weightValue = weightValue > 1 ? 1 : weightValue;
