@@ -7,10 +7,10 @@ public class AttackState : StateMachineBehaviour {
 
     public Animator animator;
     /// <summary>
-    /// animator is the decision state machine, captured in OnStateEnter. Animator is the body
-    /// animator from Init, which receives the punch triggers.
+    /// animator is the decision state machine, captured in OnStateEnter. bodyAnimator is the
+    /// wrestler's animator from Init, which receives the punch triggers.
     /// </summary>
-    public Animator Animator;
+    public Animator bodyAnimator;
 
     //References
     public AIState stateScript;
@@ -46,7 +46,7 @@ public class AttackState : StateMachineBehaviour {
         get {
             // Read right after the triggers are set, before the animator updates, so this is the
             // length of the state playing at that moment on layer 0.
-            return (Animator != null) ? Animator.GetCurrentAnimatorStateInfo(0).length : 0;
+            return (bodyAnimator != null) ? bodyAnimator.GetCurrentAnimatorStateInfo(0).length : 0;
         }
     }
 
@@ -57,9 +57,9 @@ public class AttackState : StateMachineBehaviour {
     }
     #endregion
 
-    public void Init(GameObject go, Animator Animator, AIBrain brainScript, AIState stateScript, Material aiMat) {
+    public void Init(GameObject go, Animator bodyAnimator, AIBrain brainScript, AIState stateScript, Material aiMat) {
         this.go = go;
-        this.Animator = Animator;
+        this.bodyAnimator = bodyAnimator;
         this.brainScript = brainScript;
         this.stateScript = stateScript;
         this.aiMat = aiMat;
@@ -153,14 +153,14 @@ public class AttackState : StateMachineBehaviour {
                     return;
                 }
 
-                Animator.SetTrigger("LightPunch");
+                bodyAnimator.SetTrigger("LightPunch");
 
                 // Punch sides alternate, starting Left as set in AIBrain.Init.
                 if (brainScript.attackDirection == DirectionType.Left) {
-                    Animator.SetTrigger("LeftPunch");
+                    bodyAnimator.SetTrigger("LeftPunch");
                     brainScript.attackDirection = DirectionType.Right;
                 } else if (brainScript.attackDirection == DirectionType.Right) {
-                    Animator.SetTrigger("RightPunch");
+                    bodyAnimator.SetTrigger("RightPunch");
                     brainScript.attackDirection = DirectionType.Left;
                 }
 
@@ -178,13 +178,13 @@ public class AttackState : StateMachineBehaviour {
                     return;
                 }
 
-                Animator.SetTrigger("Uppercut");
+                bodyAnimator.SetTrigger("Uppercut");
 
                 if (brainScript.attackDirection == DirectionType.Left) {
-                    Animator.SetTrigger("LeftPunch");
+                    bodyAnimator.SetTrigger("LeftPunch");
                     brainScript.attackDirection = DirectionType.Right;
                 } else if (brainScript.attackDirection == DirectionType.Right) {
-                    Animator.SetTrigger("RightPunch");
+                    bodyAnimator.SetTrigger("RightPunch");
                     brainScript.attackDirection = DirectionType.Left;
                 }
 
@@ -201,9 +201,9 @@ public class AttackState : StateMachineBehaviour {
                 }
 
                 if (chance <= 5) {
-                    Animator.SetTrigger("LeftPunch");
+                    bodyAnimator.SetTrigger("LeftPunch");
                 } else {
-                    Animator.SetTrigger("RightPunch");
+                    bodyAnimator.SetTrigger("RightPunch");
                 }
                 
                 brainScript.attackType = HitboxType.Middle;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ChaseState : StateMachineBehaviour
 {
-    public Animator Animator;
+    public Animator bodyAnimator;
     public AIBrain brainScript;
     public CharacterController controller;
     protected Transform transform;
@@ -32,12 +32,12 @@ public class ChaseState : StateMachineBehaviour
 
     public float LewatoSpeed { get { return Speed + 0.2f; } }
 
-    public void Init(CharacterController controller, Transform transform, Animator Animator, AIBrain brainScript)
+    public void Init(CharacterController controller, Transform transform, Animator bodyAnimator, AIBrain brainScript)
     {
         this.controller = controller;
         this.transform = transform;
         this.go = this.transform.gameObject;
-        this.Animator = Animator;
+        this.bodyAnimator = bodyAnimator;
         this.brainScript = brainScript;
     }
 
@@ -49,25 +49,25 @@ public class ChaseState : StateMachineBehaviour
         WrestlerAIStats stat = brainScript.currentAIStats;
         if (state == WrestlerState.Lewato)
         {
-            Animator.SetBool("LewatoIdle", false);
-            Animator.SetBool("LewatoMove", true);
-            Animator.SetFloat("LewatoDir", LewatoSpeed * forward);
-            Animator.SetFloat("Forward", Speed * forward);
-            Animator.SetFloat("Breathe", (Speed * forward) < 0.5f ? 0.5f : (Speed * forward));
+            bodyAnimator.SetBool("LewatoIdle", false);
+            bodyAnimator.SetBool("LewatoMove", true);
+            bodyAnimator.SetFloat("LewatoDir", LewatoSpeed * forward);
+            bodyAnimator.SetFloat("Forward", Speed * forward);
+            bodyAnimator.SetFloat("Breathe", (Speed * forward) < 0.5f ? 0.5f : (Speed * forward));
         }
         else if (state == WrestlerState.Roffo)
         {
-            Animator.SetFloat("Forward", 0);
+            bodyAnimator.SetFloat("Forward", 0);
             RoffoMode mode = brainScript.currentRoffo;
             if (mode == RoffoMode.Charge)
             {
-                Animator.SetBool("RoffoMove", true);
-                Animator.SetFloat("RoffoDir", FightManager.Instance.roffoCharge);
+                bodyAnimator.SetBool("RoffoMove", true);
+                bodyAnimator.SetFloat("RoffoDir", FightManager.Instance.roffoCharge);
             }
             else
             {
-                Animator.SetBool("RoffoMove", false);
-                Animator.SetFloat("RoffoDir", 1);
+                bodyAnimator.SetBool("RoffoMove", false);
+                bodyAnimator.SetFloat("RoffoDir", 1);
             }
         }
 
@@ -80,8 +80,8 @@ public class ChaseState : StateMachineBehaviour
 
         forward = 0;
 
-        Animator.SetFloat("Forward", 0f);
-        Animator.SetFloat("Breathe", 0.3f);
+        bodyAnimator.SetFloat("Forward", 0f);
+        bodyAnimator.SetFloat("Breathe", 0.3f);
     }
 
     override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
@@ -90,7 +90,7 @@ public class ChaseState : StateMachineBehaviour
         {
             forward = 0;
 
-            Animator.SetFloat("Forward", 0f);
+            bodyAnimator.SetFloat("Forward", 0f);
 
             return;
         }
@@ -103,9 +103,9 @@ public class ChaseState : StateMachineBehaviour
         WrestlerState state = brainScript.currentState;
         if (state == WrestlerState.Lewato)
         {
-            Animator.SetFloat("LewatoDir", LewatoSpeed * forward);
-            Animator.SetFloat("Forward", Speed * forward);
-            Animator.SetFloat("Breathe", (Speed * forward) < 0.5f ? 0.5f : (Speed * forward));
+            bodyAnimator.SetFloat("LewatoDir", LewatoSpeed * forward);
+            bodyAnimator.SetFloat("Forward", Speed * forward);
+            bodyAnimator.SetFloat("Breathe", (Speed * forward) < 0.5f ? 0.5f : (Speed * forward));
         }
     }
 

@@ -7,7 +7,7 @@ public class HitState : StateMachineBehaviour
     public GameObject blockParticle;
     public GameObject hitParticle;
 
-    public Animator Animator;
+    public Animator bodyAnimator;
     public FightUIManager uiScript;
     public GameCam camScript;
     public AIBrain brainScript;
@@ -31,10 +31,10 @@ public class HitState : StateMachineBehaviour
 
     public float MaxHealth { get { return brainScript? brainScript.wrestlerData.Stats.health : 0; } }
 
-    public void Init(GameObject go, Animator Animator, AIBrain brainScript, AIState stateScript)
+    public void Init(GameObject go, Animator bodyAnimator, AIBrain brainScript, AIState stateScript)
     {
         this.go = go;
-        this.Animator = Animator;
+        this.bodyAnimator = bodyAnimator;
         this.brainScript = brainScript;
         this.stateScript = stateScript;
 
@@ -68,9 +68,9 @@ public class HitState : StateMachineBehaviour
                 PoolManager.Instance.UseParticle(0, contactPoint);
 
                 if (hitboxType == HitboxType.High)
-                    Animator.SetTrigger("Block");
+                    bodyAnimator.SetTrigger("Block");
                 else if (hitboxType == HitboxType.Middle)
-                    Animator.SetTrigger("Block2");
+                    bodyAnimator.SetTrigger("Block2");
 
                 SoundManager.Instance.PlaySFX("daan");
 
@@ -89,22 +89,22 @@ public class HitState : StateMachineBehaviour
                 float buffer = 0f;
                 if (Health == 0)
                 {
-                    Animator.SetTrigger("PunchHitHeavy");
+                    bodyAnimator.SetTrigger("PunchHitHeavy");
                     buffer = 0.03f;
                 }
                 else if (hitboxType == HitboxType.High)
                 {
                     int chance = Random.Range(0, 2) + 1;
                     if (chance == 1)
-                        Animator.SetTrigger("PunchHitLight");
+                        bodyAnimator.SetTrigger("PunchHitLight");
                     else if (chance == 2)
-                        Animator.SetTrigger("PunchHitLight");
+                        bodyAnimator.SetTrigger("PunchHitLight");
 
                     buffer = 0.06f;
                 }
                 else if (hitboxType == HitboxType.Middle)
                 {
-                    Animator.SetTrigger("PunchHitLight");
+                    bodyAnimator.SetTrigger("PunchHitLight");
                     buffer = 0.03f;
                 }
 
@@ -119,8 +119,8 @@ public class HitState : StateMachineBehaviour
             {
                 stateScript.SetLayerWeight(1, 0);
 
-                Animator.SetTrigger("SmashHitForward");
-                Animator.SetBool("Kneel", true);
+                bodyAnimator.SetTrigger("SmashHitForward");
+                bodyAnimator.SetBool("Kneel", true);
 
                 SoundManager.Instance.PlaySFX("daan");
 
@@ -153,7 +153,7 @@ public class HitState : StateMachineBehaviour
                     float damageInflict = damage / 3;
 
                     FightManager.Instance.RoffoHit(damageInflict, brainScript.playerNumber);
-                    Animator.SetTrigger("PunchHitRoffo");
+                    bodyAnimator.SetTrigger("PunchHitRoffo");
 
                     camScript.Zoom();
                     SoundManager.Instance.PlaySFX("punch");
@@ -173,13 +173,13 @@ public class HitState : StateMachineBehaviour
         yield return new WaitForSecondsRealtime(time * 2);
 
         hitstopping = true;
-        Animator.enabled = false;
+        bodyAnimator.enabled = false;
         Animator enemyAnim = brainScript.opponent.GetComponent<Animator>();
         enemyAnim.enabled = false;
 
         yield return new WaitForSecondsRealtime(time);
 
-        Animator.enabled = true;
+        bodyAnimator.enabled = true;
         enemyAnim.enabled = true;
 
         hitstopping = false;

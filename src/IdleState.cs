@@ -4,15 +4,15 @@ using UnityEngine;
 public class IdleState : StateMachineBehaviour
 {
     public Animator animator;
-    public Animator Animator;
+    public Animator bodyAnimator;
     public AIState stateScript;
     public AIBrain brainScript;
     protected GameObject go;
 
-    public void Init(GameObject go, Animator Animator, AIBrain brainScript, AIState stateScript)
+    public void Init(GameObject go, Animator bodyAnimator, AIBrain brainScript, AIState stateScript)
     {
         this.go = go;
-        this.Animator = Animator;
+        this.bodyAnimator = bodyAnimator;
         this.brainScript = brainScript;
         this.stateScript = stateScript;
     }
@@ -43,17 +43,17 @@ public class IdleState : StateMachineBehaviour
         }
         else if (state == WrestlerState.Lewato)
         {
-            Animator.SetBool("LewatoMove", false);
-            Animator.SetBool("LewatoIdle", true);
-            Animator.SetFloat("Forward", 0f);
+            bodyAnimator.SetBool("LewatoMove", false);
+            bodyAnimator.SetBool("LewatoIdle", true);
+            bodyAnimator.SetFloat("Forward", 0f);
 
             stateScript.StartCoroutine(IdleWait(IdleTime(state)));
         }
         else if (state == WrestlerState.Roffo)
         {
-            Animator.SetFloat("Forward", 0f);
-            Animator.SetBool("RoffoMove", false);
-            Animator.SetFloat("RoffoDir", 0);
+            bodyAnimator.SetFloat("Forward", 0f);
+            bodyAnimator.SetBool("RoffoMove", false);
+            bodyAnimator.SetFloat("RoffoDir", 0);
             if (mode == RoffoMode.Prepare)
             {
                 stateScript.StartCoroutine(IdleWait(IdleTime(state)));

@@ -7,7 +7,7 @@ public class RetreatState : StateMachineBehaviour
 
     public Transform transform;
     public Animator animator;
-    public Animator Animator;
+    public Animator bodyAnimator;
     public AIState stateScript;
     public AIBrain brainScript;
     public CharacterController controller;
@@ -30,11 +30,11 @@ public class RetreatState : StateMachineBehaviour
     public float Speed { get { return brainScript ? brainScript.wrestlerData.Stats.speed : 0; } }
     public float LewatoSpeed { get { return Speed + 0.2f; } }
 
-    public void Init(CharacterController controller, Transform transform, Animator Animator, AIBrain brainScript, AIState stateScript)
+    public void Init(CharacterController controller, Transform transform, Animator bodyAnimator, AIBrain brainScript, AIState stateScript)
     {
         this.controller = controller;
         this.transform = transform;
-        this.Animator = Animator;
+        this.bodyAnimator = bodyAnimator;
         this.brainScript = brainScript;
         this.stateScript = stateScript;
     }
@@ -47,11 +47,11 @@ public class RetreatState : StateMachineBehaviour
         WrestlerState state = brainScript.currentState;
         if (state == WrestlerState.Lewato)
         {
-            Animator.SetBool("LewatoIdle", false);
-            Animator.SetBool("LewatoMove", true);
-            Animator.SetFloat("LewatoDir", LewatoSpeed * forward);
-            Animator.SetFloat("Forward", Speed * forward);
-            Animator.SetFloat("Breathe", (Speed * forward) < 0.5f ? 0.5f : (Speed * forward));
+            bodyAnimator.SetBool("LewatoIdle", false);
+            bodyAnimator.SetBool("LewatoMove", true);
+            bodyAnimator.SetFloat("LewatoDir", LewatoSpeed * forward);
+            bodyAnimator.SetFloat("Forward", Speed * forward);
+            bodyAnimator.SetFloat("Breathe", (Speed * forward) < 0.5f ? 0.5f : (Speed * forward));
 
             retreatWaitCoroutine = RetreatWait(3.25f);
             stateScript.StartCoroutine(retreatWaitCoroutine);
@@ -67,8 +67,8 @@ public class RetreatState : StateMachineBehaviour
 
         forward = 0;
 
-        Animator.SetFloat("Forward", 0f);
-        Animator.SetFloat("Breathe", 0.3f);
+        bodyAnimator.SetFloat("Forward", 0f);
+        bodyAnimator.SetFloat("Breathe", 0.3f);
     }
 
     override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
@@ -84,7 +84,7 @@ public class RetreatState : StateMachineBehaviour
         {
             forward = 0;
 
-            Animator.SetFloat("Forward", 0f);
+            bodyAnimator.SetFloat("Forward", 0f);
             return;
         }
 
@@ -93,9 +93,9 @@ public class RetreatState : StateMachineBehaviour
             forward -= 0.1f;
             forward = forward < -1 ? -1 : forward;
 
-            Animator.SetFloat("LewatoDir", LewatoSpeed * forward);
-            Animator.SetFloat("Forward", Speed * forward);
-            Animator.SetFloat("Breathe", (Speed * forward) < 0.5f ? 0.5f : (Speed * forward));
+            bodyAnimator.SetFloat("LewatoDir", LewatoSpeed * forward);
+            bodyAnimator.SetFloat("Forward", Speed * forward);
+            bodyAnimator.SetFloat("Breathe", (Speed * forward) < 0.5f ? 0.5f : (Speed * forward));
 
             controller.Move(transform.forward * forward * Time.smoothDeltaTime);
         }
