@@ -5,7 +5,7 @@ using Xunit;
 using static World;
 using Object = UnityEngine.Object;
 
-/// <summary>The rules, branches and error paths that the jobs rest on.</summary>
+/// <summary>The rules, branches and error paths that the fight scene rests on.</summary>
 public class FightManagerRuleTests
 {
     [Fact]

@@ -7,8 +7,8 @@ using Xunit;
 using static World;
 using Object = UnityEngine.Object;
 
-/// <summary>One test for each job of the fight scene, through the example's scene and content.</summary>
-public class JobTests
+/// <summary>What the fight scene does, one test each, through the example's scene and content.</summary>
+public class FightSceneTests
 {
     [Fact]
     public void StartFight_SpawnsBothWrestlersWithTheirComponentsAndPresetsTheUI()
